@@ -192,13 +192,13 @@ namespace lifegame
                 
                 drawRoot.Width = Application.Current.Host.Content.ActualWidth;
                 
-                var drySheight =
+                var drawRootHeight =
                     Application.Current.Host.Content.ActualHeight -
                     controlRoot.Height;
                 
-                drySheight = (int)(drySheight / App.DRAWOBJECT_HEIGHT) * App.DRAWOBJECT_HEIGHT;
-                drawRoot.Height = drySheight;
-                controlRoot.SetValue(Canvas.TopProperty, drySheight);
+                drawRootHeight = (int)(drawRootHeight / App.DRAWOBJECT_HEIGHT) * App.DRAWOBJECT_HEIGHT;
+                drawRoot.Height = drawRootHeight;
+                controlRoot.SetValue(Canvas.TopProperty, drawRootHeight);
             }
             else
             {
