@@ -26,7 +26,7 @@ namespace lifegame
             return width * y + x;
         }
 
-        public static int GetWorldListIndex2(
+        public static int GetLoopWorldListIndex(
             int x,
             int y,
             int width,
@@ -287,7 +287,7 @@ namespace lifegame
             if (_objectList != null)
             {
                 var listIndex = _worldLoop
-                                ? GetWorldListIndex2(x, y, _width, _height)
+                                ? GetLoopWorldListIndex(x, y, _width, _height)
                                 : GetWorldListIndex(x, y, _width, _height);
 
                 if ((0 <= listIndex) && (listIndex < _objectList.Length))
@@ -303,7 +303,7 @@ namespace lifegame
             if (_prevObjList != null)
             {
                 var listIndex = _worldLoop
-                                ? GetWorldListIndex2(x, y, _width, _height)
+                                ? GetLoopWorldListIndex(x, y, _width, _height)
                                 : GetWorldListIndex(x, y, _width, _height);
 
                 if ((0 <= listIndex) && (listIndex < _prevObjList.Length))
