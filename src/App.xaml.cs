@@ -79,8 +79,7 @@ namespace lifegame
         public static void RemoveDrawObject(IDrawing drawObj)
         {
             var drawSpace = ((Page)Application.Current.RootVisual).drawSpace;
-            UIElement ui = drawObj as UIElement;
-            drawSpace.Children.Remove(ui);
+            drawSpace.Children.Remove(drawObj as UIElement);
         }
 
         public static bool RandomBool

@@ -118,7 +118,7 @@ namespace lifegame
         {
             _timerFps.Stop();
             
-            var fps = (int)((double)_fpsFrameCount / DateTime.Now.Subtract(_fpsTimeStart).TotalSeconds);
+            var fps = (int)(_fpsFrameCount / DateTime.Now.Subtract(_fpsTimeStart).TotalSeconds);
             
             fpsSpace.Text = fps.ToString() + " fps";
 
